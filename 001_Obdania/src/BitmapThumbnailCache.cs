@@ -1,0 +1,45 @@
+using Obdania.Core;
+using Obdania.Editor;
+using Obdania.Gdi;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Obdania
+{
+    /// <summary>
+    /// Holds one GDI+ bitmap per layer, keyed by the layer instance.
+    /// </summary>
+    public sealed class BitmapThumbnailCache : IThumbnailCache
+    {
+        private readonly IDictionary<Layer, Bitmap> cache;
+
+        public BitmapThumbnailCache()
+        {
+            this.cache = new Dictionary<Layer, Bitmap>();
+        }
+
+        public void CacheThumbnail(Layer layer, CompositeLayer thumbnail)
+        {
+            // Caching again for the same layer replaces the previous bitmap.
+            cache[layer] = BitmapAdapter.FromLayer(thumbnail);
+        }
+
+        public Bitmap GetThumbnail(Layer layer)
+        {
+            // Returns null when the layer has no cached thumbnail.
+            Bitmap thumbnail = null;
+            cache.TryGetValue(layer, out thumbnail);
+            return thumbnail;
+        }
+
+        public void RemoveThumbnail(Layer layer)
+        {
+            cache.Remove(layer);
+        }
+
+        public void Clear()
+        {
+            cache.Clear();
+        }
+    }
+}

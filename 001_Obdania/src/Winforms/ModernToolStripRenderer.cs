@@ -1,0 +1,96 @@
+using System.Drawing;
+using Obdania.UI;
+
+namespace Obdania.Winforms
+{
+    /// <summary>
+    /// Toolbar renderer with flat colours; owns a pen and must be disposed.
+    /// </summary>
+    public sealed class ModernToolStripRenderer : System.Windows.Forms.ToolStripProfessionalRenderer, System.IDisposable
+    {
+        private readonly Pen borderPen;
+
+        public ModernToolStripRenderer()
+        {
+            borderPen = new Pen(UIColors.RibbonBorder);
+        }
+
+        public void Dispose()
+        {
+            borderPen.Dispose();
+        }
+
+        protected override void OnRenderToolStripBackground(System.Windows.Forms.ToolStripRenderEventArgs e)
+        {
+            e.Graphics.Clear(UIColors.RibbonBackground);
+        }
+
+        protected override void OnRenderToolStripBorder(System.Windows.Forms.ToolStripRenderEventArgs e)
+        {
+            // Only strips with a Tag get a border, drawn one pixel inside so it stays within the
+            // bounds.
+            if (e.ToolStrip.Tag != null)
+            {
+                var borders = e.AffectedBounds;
+                borders.Inflate(-1, -1);
+                e.Graphics.DrawRectangle(borderPen, borders);
+            }
+        }
+
+        protected override void OnRenderButtonBackground(System.Windows.Forms.ToolStripItemRenderEventArgs e)
+        {
+            // The cast assumes this renderer only gets ToolStripButton items here; other kinds
+            // would throw.
+            var button = (System.Windows.Forms.ToolStripButton)e.Item;
+
+            // Pressed wins over hover, and hover over checked, so a checked button still shows
+            // feedback.
+            if (button.Pressed)
+            {
+                e.Graphics.Clear(UIColors.ButtonPressedBackground);
+            }
+            else if (button.Selected)
+            {
+                e.Graphics.Clear(UIColors.ButtonHoverBackground);
+            }
+            else if (button.Checked)
+            {
+                e.Graphics.Clear(UIColors.ButtonCheckedBackground);
+            }
+        }
+
+        protected override void OnRenderSplitButtonBackground(System.Windows.Forms.ToolStripItemRenderEventArgs e)
+        {
+            System.Windows.Forms.ToolStripSplitButton button = (System.Windows.Forms.ToolStripSplitButton)e.Item;
+
+            if (button.Pressed)
+            {
+                e.Graphics.Clear(UIColors.ButtonPressedBackground);
+            }
+            else if (button.Selected)
+            {
+                e.Graphics.Clear(UIColors.ButtonHoverBackground);
+            }
+        }
+
+        protected override void OnRenderDropDownButtonBackground(System.Windows.Forms.ToolStripItemRenderEventArgs e)
+        {
+            System.Windows.Forms.ToolStripDropDownButton button = (System.Windows.Forms.ToolStripDropDownButton)e.Item;
+
+            // A tagged drop-down button fills with its own BackColor, which suits buttons that
+            // show a colour, and ignores press and hover states.
+            if (button.Tag != null)
+            {
+                e.Graphics.Clear(button.BackColor);
+            }
+            else if (button.Pressed)
+            {
+                e.Graphics.Clear(UIColors.ButtonPressedBackground);
+            }
+            else if (button.Selected)
+            {
+                e.Graphics.Clear(UIColors.ButtonHoverBackground);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Obdania
+{
+	/// <summary>
+	/// Implemented by work that a TaskToken can cancel.
+	/// </summary>
+	public interface ICancelable
+	{
+		void Cancel();
+	}
+}
