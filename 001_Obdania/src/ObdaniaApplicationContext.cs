@@ -92,12 +92,12 @@ namespace Obdania
             // it.
             var editor = CreateImageEditor(editorFactory.CreateSession(image), imageFile);
 
-            if (fidelity != ImageFidelity.High)
+            if (fidelity != ImageFidelity.Full)
             {
                 string message = "The image may not have opened correctly. If you save the image again, some information may be lost.\n\n";
                 // The fidelity flags add up, so one image can produce both bullet points.
-                if (fidelity.HasFlag(ImageFidelity.ColorDepth)) message += "- There may be some loss of color information.\n";
-                if (fidelity.HasFlag(ImageFidelity.Unsupported)) message += "- Some features of the original image are not supported.\n";
+                if (fidelity.HasFlag(ImageFidelity.ConversionLoss)) message += "- There may be some loss of color information.\n";
+                if (fidelity.HasFlag(ImageFidelity.UnsupportedFeatures)) message += "- Some features of the original image are not supported.\n";
                 MessageBox.Show(editor, message, "Obdania", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 

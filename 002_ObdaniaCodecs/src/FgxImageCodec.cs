@@ -123,7 +123,7 @@ namespace Obdania.Codecs
                 cstream.WriteChunk("META", metaType, data.Value);
             }
 
-            fidelity = ImageFidelity.Lossless;
+            fidelity = ImageFidelity.Full;
         }
     }
 }

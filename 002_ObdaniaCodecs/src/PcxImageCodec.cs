@@ -40,7 +40,7 @@ namespace Obdania.Codecs
                 pdecoder.Decode(y, buffer);
             }
 
-            fidelity = ImageFidelity.Lossless;
+            fidelity = ImageFidelity.Full;
             return new Image(builder.Build());
         }
 
@@ -64,7 +64,7 @@ namespace Obdania.Codecs
                 encoder.EncodeScanline(buffer);
             }
 
-            fidelity = ImageFidelity.FeatureReduction;
+            fidelity = ImageFidelity.UnsupportedFeatures;
         }
     }
 }

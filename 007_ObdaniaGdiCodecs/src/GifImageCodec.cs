@@ -33,7 +33,7 @@ namespace Obdania.Gdi.Codecs
         /// </summary>
         protected override ImageFidelity WriteFidelity
         {
-            get { return base.WriteFidelity | ImageFidelity.Metadata; }
+            get { return base.WriteFidelity | ImageFidelity.UnsupportedFeatures; }
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Obdania.Codecs.Fgx
 
         public void MarkUnsupportedFeatures()
         {
-            this.fidelity |= ImageFidelity.FeatureReduction;
+            this.fidelity |= ImageFidelity.UnsupportedFeatures;
         }
 
         public void AddLayer(LayerHeader layerHeader)

@@ -110,12 +110,12 @@ namespace Obdania.Gdi
 
 		protected virtual ImageFidelity ReadFidelity
 		{
-			get { return ImageFidelity.Loss; }
+			get { return ImageFidelity.ConversionLoss; }
 		}
 
 		protected virtual ImageFidelity WriteFidelity
 		{
-			get { return ImageFidelity.ExtensiveLoss; }
+			get { return ImageFidelity.ConversionLoss | ImageFidelity.UnsupportedFeatures; }
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace Obdania.Editor.Painting
         {
             this.brush = brush;
             this.canvas = new CompositeLayer();
-            canvas.AddAlphaChannel(InitialAlphaContent.None);
+            canvas.AddAlphaChannel(InitialAlphaContent.Transparent);
         }
 
         public Layer Canvas
