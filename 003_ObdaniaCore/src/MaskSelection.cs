@@ -49,6 +49,22 @@ namespace Obdania.Core
 		}
 
 		/// <summary>
+		/// Selects the pixels where the mask is not zero, such as a traced outline.
+		/// </summary>
+		public void SelectMask(Accessor mask, SelectionMode mode)
+		{
+			Select(new MaskSelectionShape(mask), mask.Bounds, mode);
+		}
+
+		/// <summary>
+		/// Selects the area around start whose colour lies within threshold of the colour at start.
+		/// </summary>
+		public void SelectContiguous(Point start, CompositeAccessor source, byte threshold, SelectionMode mode)
+		{
+			Select(new ContiguousSelectionShape(start, source, threshold), source.Bounds, mode);
+		}
+
+		/// <summary>
 		/// Selects what was not selected within the given bounds (normally the image's).
 		/// </summary>
 		public void InvertSelection(Rectangle rect)
