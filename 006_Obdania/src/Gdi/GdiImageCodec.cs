@@ -33,13 +33,10 @@ namespace Obdania.Gdi
 			{
 				var image = new Image(bitmap.Width, bitmap.Height);
 
-				// Only the first frame is read here, whatever the count.
-				int frames = bitmap.GetFrameCount(FrameDimension);
-				
+				// Only the first frame, active on load, is read: Mono's GDI+ gives a still GIF no
+				// Time dimension, so selecting along it would throw.
 				for (int i = 0; i < 1; i++)
 				{
-					bitmap.SelectActiveFrame(FrameDimension, i);
-
 					var layer = IsAlphaFormat ? BitmapAdapter.ToLayerAlpha(bitmap) : BitmapAdapter.ToLayerOpaque(bitmap);
 					layer.Name = "Layer " + (i+1);
 					
