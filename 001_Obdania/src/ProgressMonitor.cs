@@ -48,7 +48,7 @@ namespace Obdania
 
         private void OnTaskQueueStatusChanged(object sender, TaskQueueStatusChangedArgs e)
         {
-            if (e.Status == TaskQueueStatus.Running)
+            if (e.Status == TaskQueueStatus.Busy)
             {
                 // Queue status can change on a worker thread, so the timer is driven through
                 // Invoke on the parent's UI thread. Invoke blocks until the UI thread runs the

@@ -1,3 +1,4 @@
+using System;
 using Obdania.Core;
 
 namespace Obdania.Editor
@@ -17,6 +18,16 @@ namespace Obdania.Editor
 			this.name = name;
 			this.layer = layer;
 			this.oldMemento = layer.CreateMemento();
+		}
+
+		/// <summary>
+		/// Makes the change to the layer and returns the operation that undoes it.
+		/// </summary>
+		internal static IUndoableOperation Change(string name, Layer layer, Action<Layer> change)
+		{
+			var operation = new UndoableLayerOperation(name, layer);
+			change(layer);
+			return operation;
 		}
 
 		#region IUndoableOperation Members
