@@ -185,12 +185,12 @@ namespace Obdania.Gdi
 			int width = acc.Bounds.Width;
 			int height = acc.Bounds.Height;
 			
-			// The lock covers the accessor's area, which must lie within bounds, or LockBits
-			// fails.
-			BitmapData data = bitmap.LockBits(RectangleAdapter.Convert(acc.Bounds), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			// The whole bitmap is locked and the accessor's area, which must lie within bounds, is
+			// reached by offset: Mono's GDI+ also writes a partial lock's rows at the top left.
+			BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			try
 			{
-				IntPtr ptr = data.Scan0;
+				IntPtr ptr = data.Scan0 + acc.Bounds.Y * data.Stride + acc.Bounds.X * 4;
 
 				int bytes = 4 * width;
 				byte[] row = new byte[bytes];
