@@ -115,13 +115,14 @@ namespace Obdania.Core
         {
             MoveTo(x, y);
             Rectangle r = target.Bounds.Intersection(layer.Bounds);
-            Accessor acc = target.GetAccessor(ChannelType.Alpha, r);
+            Accessor acc = target.GetWritableAccessor(ChannelType.Alpha, r);
             Accessor brushAlpha = layer.GetAccessor(ChannelType.Alpha, r);
             // Full opacity blends alpha toward 0; opacity 0.25 blends toward 191.
             byte value = Pixel8.FromDouble(1.0 - Opacity);
             // The brush alpha decides how far each pixel moves toward the new value, so soft edges
             // erase partially.
             new BlendingAccessor(acc, acc, brushAlpha).Fill(value);
+            target.RaiseContentChanged(r);
         }
 
         private void MoveTo(int x, int y)

@@ -62,6 +62,11 @@ namespace Obdania.Drawing
             for (int i = stride / 2; i < stride; ++i)
                 palette.Entries[i + 1] = System.Drawing.Color.Black;
 
+            // Mono's GDI+ draws entry 0 transparent only when the palette is flagged as having
+            // alpha, a flag with no public setter.
+            var flags = typeof(ColorPalette).GetField("_flags", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            if (flags != null) flags.SetValue(palette, 1);
+
             bitmap.Palette = palette;
         }
     }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using Obdania.Core;
+using Accessor = Obdania.Core.Accessor;
 using Obdania.Gdi;
 
 namespace Obdania.Drawing
@@ -14,13 +14,14 @@ namespace Obdania.Drawing
 
         public static Marquee GenerateMarquee(Accessor acc, Size size)
         {
-            var bitmap = new Bitmap(size.Width, size.Height, PixelFormat.Format4bppIndexed);
-            // Locked as 8bpp over a 4bpp bitmap so each pixel is written as a whole byte holding
-            // its palette index.
-            var data = bitmap.LockBits(acc.Bounds.Convert(), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+            // Each pixel is a whole byte holding its palette index. The whole bitmap is locked and
+            // the accessor's rows are reached by offset, as Mono's GDI+ neither locks 4bpp as 8bpp
+            // nor places a partial lock's rows right.
+            var bitmap = new Bitmap(size.Width, size.Height, PixelFormat.Format8bppIndexed);
+            var data = bitmap.LockBits(new Rectangle(Point.Empty, size), ImageLockMode.ReadWrite, PixelFormat.Format8bppIndexed);
             try
             {
-                GenerateMarquee(acc, data);
+                GenerateMarquee(acc, new BitmapData { Scan0 = data.Scan0 + acc.Bounds.Y * data.Stride + acc.Bounds.X, Stride = data.Stride });
             }
             finally
             {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Obdania.Core;
 using Obdania.Editor;
 using Obdania.Editor.Services;
+using FilterService = Obdania.Editor.Services.FilterService;
 
 namespace Obdania.Plugin
 {

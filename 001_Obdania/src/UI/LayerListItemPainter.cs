@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using Obdania.Core;
+using Layer = Obdania.Core.Layer;
 using Obdania.Drawing;
 
 namespace Obdania.UI

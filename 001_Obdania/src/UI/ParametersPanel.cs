@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Obdania.Core;
+using Size = System.Drawing.Size;
 
 namespace Obdania.UI
 {

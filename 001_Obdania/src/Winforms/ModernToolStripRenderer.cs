@@ -47,15 +47,15 @@ namespace Obdania.Winforms
             // feedback.
             if (button.Pressed)
             {
-                e.Graphics.Clear(UIColors.ButtonPressedBackground);
+                FillItem(e, UIColors.ButtonPressedBackground);
             }
             else if (button.Selected)
             {
-                e.Graphics.Clear(UIColors.ButtonHoverBackground);
+                FillItem(e, UIColors.ButtonHoverBackground);
             }
             else if (button.Checked)
             {
-                e.Graphics.Clear(UIColors.ButtonCheckedBackground);
+                FillItem(e, UIColors.ButtonCheckedBackground);
             }
         }
 
@@ -65,11 +65,11 @@ namespace Obdania.Winforms
 
             if (button.Pressed)
             {
-                e.Graphics.Clear(UIColors.ButtonPressedBackground);
+                FillItem(e, UIColors.ButtonPressedBackground);
             }
             else if (button.Selected)
             {
-                e.Graphics.Clear(UIColors.ButtonHoverBackground);
+                FillItem(e, UIColors.ButtonHoverBackground);
             }
         }
 
@@ -81,16 +81,26 @@ namespace Obdania.Winforms
             // show a colour, and ignores press and hover states.
             if (button.Tag != null)
             {
-                e.Graphics.Clear(button.BackColor);
+                FillItem(e, button.BackColor);
             }
             else if (button.Pressed)
             {
-                e.Graphics.Clear(UIColors.ButtonPressedBackground);
+                FillItem(e, UIColors.ButtonPressedBackground);
             }
             else if (button.Selected)
             {
-                e.Graphics.Clear(UIColors.ButtonHoverBackground);
+                FillItem(e, UIColors.ButtonHoverBackground);
             }
+        }
+
+        /// <summary>
+        /// Fills only the item's own area; Mono hands items the strip's unclipped graphics, where
+        /// Clear would wipe the other items.
+        /// </summary>
+        private static void FillItem(System.Windows.Forms.ToolStripItemRenderEventArgs e, System.Drawing.Color color)
+        {
+            using (var brush = new System.Drawing.SolidBrush(color))
+                e.Graphics.FillRectangle(brush, new System.Drawing.Rectangle(System.Drawing.Point.Empty, e.Item.Size));
         }
     }
 }

@@ -14,9 +14,9 @@ namespace Obdania.Tools.Tracking
     abstract class SelectionTracker : IDrawable, IDisposable
     {
         /// <summary>
-        /// One painter is shared by all marquee trackers.
+        /// One painter is shared by all selection trackers.
         /// </summary>
-        private static readonly RubberbandPainter RubberbandPainter = new RubberbandPainter(4);
+        protected static readonly RubberbandPainter RubberbandPainter = new RubberbandPainter(4);
 
         /// <summary>
         /// When square is true, the marquee is kept square.

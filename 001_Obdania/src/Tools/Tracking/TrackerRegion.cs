@@ -25,7 +25,7 @@ namespace Obdania.Tools.Tracking {
 		/// <summary>
 		/// Side length of each drag handle in pixels.
 		/// </summary>
-		internal const int TrackingSize = 8;
+		internal const int HANDLE_LEN = 8;
 
 		public abstract Cursor Cursor { get; }
 
