@@ -92,13 +92,8 @@ namespace Obdania.Editor.Services
 
         public void SetActiveLayer(int index)
         {
-            // Queued like the edits, so the preview changes layer in order, but not kept in the
-            // history.
-            Execute("Select Layer", s =>
-            {
-                s.ActiveLayerIndex = index;
-                return null;
-            });
+            // Set at once, not queued: commands capture the active layer when they are made.
+            session.ActiveLayerIndex = index;
         }
 
         public void ToggleVisibility(int index)
