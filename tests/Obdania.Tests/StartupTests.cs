@@ -1,8 +1,13 @@
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using System.Windows.Forms;
+using Obdania.Editor;
 using Obdania.Plugin;
 using Xunit;
+
+// Windows and the editors' task queue are shared by the whole process, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Obdania.Tests
 {
@@ -45,6 +50,26 @@ namespace Obdania.Tests
             Assert.Equal(formats.OrderBy(n => n), repository.ReadableFormats.Select(f => f.Name).OrderBy(n => n));
             Assert.Equal(filters.OrderBy(n => n), repository.FilterDefinitions.Select(f => f.Name).OrderBy(n => n));
             Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void ContextOpensAPngIntoAnEditorWindow()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".png");
+            using (var bitmap = new System.Drawing.Bitmap(30, 20))
+                bitmap.Save(path);
+            var context = new ObdaniaApplicationContext(new SessionFactory(), PluginLoader.LoadPlugins(PluginsRoot));
+
+            // A GDI read reports a loss, so the fidelity warning shows over the new window; the
+            // timer answers it.
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => !(f is ImageEditorForm)).ToList().ForEach(f => f.Close());
+            timer.Start();
+            Assert.True(context.OpenImage(path));
+            timer.Dispose();
+
+            Application.OpenForms.OfType<ImageEditorForm>().Single(f => f.Text.StartsWith(Path.GetFileName(path))).Close();
+            File.Delete(path);
         }
     }
 }
