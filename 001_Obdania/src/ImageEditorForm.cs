@@ -224,6 +224,24 @@ namespace Obdania
             owned.AddRange(tools);
         }
 
+        /// <summary>
+        /// Mono only: without a window manager the keyboard focus stays with a closed modal dialog,
+        /// and the menu shortcuts stop. Mono disables the other forms while a dialog runs, so the
+        /// focus is taken back once this form is enabled again.
+        /// </summary>
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+            if (Enabled && IsHandleCreated)
+                BeginInvoke(new Action(() => Focus()));
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            bindings.RefreshShortcut(keyData);
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             foreach (var disposable in owned)

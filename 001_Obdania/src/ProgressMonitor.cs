@@ -66,7 +66,9 @@ namespace Obdania
                 {
                     parent.UseWaitCursor = false;
                     timer.Enabled = false;
-                    progressForm.Hide();
+                    // Ends the dialog as Hide would; Mono re-enables the other forms only when a
+                    // modal dialog closes, and Hide leaves the editor disabled.
+                    progressForm.DialogResult = DialogResult.OK;
                 }));
             }
         }

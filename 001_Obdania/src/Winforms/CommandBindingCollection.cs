@@ -77,6 +77,17 @@ namespace Obdania.Winforms
             Add(item2, command);
         }
 
+        /// <summary>
+        /// Mono only: a shortcut key clicks its item without first raising the menu's Popup, as
+        /// .NET does, so the menu holding the item is refreshed here before the key is handled.
+        /// </summary>
+        public void RefreshShortcut(Keys keyData)
+        {
+            foreach (MenuItem item in menuBindings.Keys)
+                if ((Keys)item.Shortcut == keyData)
+                    OnMenuPopup(item.Parent, EventArgs.Empty);
+        }
+
         private void OnMenuItemClick(object sender, EventArgs e)
         {
             var command = menuBindings[sender as MenuItem];
