@@ -102,10 +102,12 @@ namespace Obdania.Core
             // Fields are assigned directly, so Bounds and content are always reported, even when
             // the bounds did not change. The setters below raise events only for values that
             // really differ.
+            // The old bounds are reported too, so an area the layer leaves is redrawn.
+            Rectangle oldBounds = this.bounds;
             this.bounds = memento.bounds;
             this.channels = restoredChannels;
             this.RaisePropertyChanged("Bounds");
-            this.RaiseContentChanged(this.bounds);
+            this.RaiseContentChanged(oldBounds.Union(this.bounds));
 
             this.Name = memento.name;
             this.Opacity = memento.opacity;
@@ -359,16 +361,18 @@ namespace Obdania.Core
         }
 
         /// <summary>
-        /// Channels are moved in place. Only a Bounds property change is raised, with no
-        /// ContentChanged.
+        /// Channels are moved in place. The Bounds change reports the new bounds; ContentChanged
+        /// reports the old ones, which are no longer covered and must be redrawn.
         /// </summary>
         public void MoveTo(int x, int y)
         {
+            Rectangle oldBounds = this.bounds;
             foreach (Channel channel in this.channels.Values)
             {
                 channel.MoveTo(x, y);
             }
             this.Bounds = this.bounds.MoveTo(x, y);
+            this.RaiseContentChanged(oldBounds);
         }
 
         public void Apply(Filter filter, Selection selection)

@@ -22,6 +22,10 @@ namespace Obdania.UI.Tools
         public CropPanel()
         {
             this.InitializeComponent();
+            // Mono sizes a ToolStripTextBox by its empty text box, to no width, and draws no 3D
+            // border, so the ratio fields vanish; a minimum width and a plain border keep them.
+            this.aspectRatioX.TextBox.MinimumSize = this.aspectRatioY.TextBox.MinimumSize = new Size(40, 0);
+            this.aspectRatioX.BorderStyle = this.aspectRatioY.BorderStyle = BorderStyle.FixedSingle;
             // Runs the selection handler before anyone can subscribe, so the fields start empty.
             this.presetComboBox.SelectedIndex = OriginalAspectRatioIndex;
         }
