@@ -29,8 +29,9 @@ namespace Obdania
 
         public Image Open(out ImageFidelity fidelity)
         {
-            // The stream is closed when reading returns or throws.
-            using (var stream = File.Open(this.path, System.IO.FileMode.Open))
+            // The stream is closed when reading returns or throws. Read access only, so a
+            // read-only file opens too.
+            using (var stream = File.OpenRead(this.path))
             {
                 return this.codec.Read(stream, out fidelity);
             }
