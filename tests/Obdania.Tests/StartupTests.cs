@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -9,8 +10,29 @@ using Xunit;
 // Windows and the editors' task queue are shared by the whole process, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
 namespace Obdania.Tests
 {
+    internal static class TestSetup
+    {
+        /// <summary>
+        /// A control made on a test thread would install WinForms' context there, and xunit would
+        /// then post its own continuations to a message queue that no loop empties.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+        }
+    }
+
     public class StartupTests
     {
         // The build lays the bundles out beside Obdania.exe, where Program looks by default.
