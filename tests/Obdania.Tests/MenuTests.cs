@@ -34,7 +34,7 @@ namespace Obdania.Tests
             editor = new ImageEditor(session, TaskQueue.Instance, new TaskToken(), 20);
         }
 
-        public void BeginAdjustment(IAdjustment adjustment)
+        void IAdjustmentUIHost.BeginAdjustment(IAdjustment adjustment)
         {
             begun = adjustment;
         }
