@@ -197,7 +197,8 @@ namespace Obdania
                 Point? location = toolController.TrackingLocation;
                 Size size = toolController.TrackingSize ?? Size.Empty;
                 Core.Rectangle rect = location.HasValue ? view.ViewToImage(new Core.Rectangle(location.Value.X, location.Value.Y, size.Width, size.Height)) : Core.Rectangle.Empty;
-                pointerLabel.Text = location.HasValue ? string.Format("{0}, {1}", rect.X, rect.Y) : "";
+                // The pointer stands inside one image pixel: the one the canvas draws under it.
+                pointerLabel.Text = location.HasValue ? string.Format("{0}, {1}", Math.Floor(location.Value.X / view.Zoom), Math.Floor(location.Value.Y / view.Zoom)) : "";
                 trackingLabel.Text = size.IsEmpty ? "" : string.Format("{0} × {1}", rect.Width, rect.Height);
             };
 

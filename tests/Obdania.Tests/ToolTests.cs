@@ -222,5 +222,22 @@ namespace Obdania.Tests
             Assert.False(((CompositeLayer)session.ActiveLayer).HasAlpha);
             Assert.False(History.CanUndo);
         }
+
+        [Fact]
+        public void StatusBarNamesThePixelUnderThePointerWhenZoomed()
+        {
+            var form = new ImageEditorForm(new ObdaniaApplicationContext(new SessionFactory(), new Plugin.PluginRepository()), session, null);
+            form.Show();
+            var panel = form.Controls.OfType<ImagePanel>().Single();
+            panel.View.Zoom = 2;
+            Wait();
+
+            // View pixels 79 and 47 are the second halves of image pixels 39 and 23.
+            panel.ToolController.OnMouseMove(new Point(79, 47));
+            string pointer = form.Controls.OfType<StatusStrip>().Single().Items[2].Text;
+            // Closing it, as a user does, lets go of the shared task queue.
+            form.Close();
+            Assert.Equal("39, 23", pointer);
+        }
     }
 }
