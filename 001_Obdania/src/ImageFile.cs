@@ -39,11 +39,12 @@ namespace Obdania
 
         public void Save(Image image, out ImageFidelity fidelity)
         {
-            // FileMode.Create truncates an existing file before the codec writes, so a failed
-            // write leaves it damaged or empty.
-            using (var stream = File.Open(this.path, System.IO.FileMode.Create))
+            // The codec writes to memory first and the file is only written once it is done, so
+            // a codec that fails partway leaves an existing file as it was.
+            using (var stream = new MemoryStream())
             {
                 this.codec.Write(image, stream, out fidelity);
+                File.WriteAllBytes(this.path, stream.ToArray());
             }
         }
     }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Obdania.Codecs;
 using Obdania.Core;
 using Obdania.Editor;
@@ -80,6 +83,42 @@ namespace Obdania.Tests
             untitled.Dispose();
             model.Dispose();
             File.Delete(path);
+        }
+
+        /// <summary>
+        /// Yes to the prompt on closing a changed document, then a save that fails because its
+        /// folder is gone: the error is shown and the window stays open. A timer answers the two
+        /// message boxes from within their modal loops.
+        /// </summary>
+        [Fact]
+        public void ClosingIsCancelledWhenTheSaveFails()
+        {
+            var session = new SessionFactory().CreateSession(8, 6, SessionFactory.Background.White);
+            var editor = new ImageEditor(session, TaskQueue.Instance, new TaskToken(), 20);
+            string path = Path.Combine(TempFile("gone"), "a.fgx");
+            var model = new FilePresentationModel(null, session, editor.History, new ImageFile(path, new FgxImageCodec()));
+            var changed = new ManualResetEventSlim();
+            model.RegisterView((s, e) => changed.Set());
+            changed.Reset();
+            editor.Execute(new AddLayerCommand());
+            Assert.True(changed.Wait(10000));
+
+            var answers = new Queue<DialogResult>(new[] { DialogResult.Yes, DialogResult.OK });
+            var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.Modal && form.DialogResult == DialogResult.None).ToList())
+                        box.DialogResult = answers.Dequeue();
+                };
+                timer.Start();
+                model.OnEditorClosing(null, closing);
+            }
+            Assert.Empty(answers);
+            Assert.True(closing.Cancel);
+            Assert.True(model.IsDirty);
+            model.Dispose();
         }
 
         /// <summary>

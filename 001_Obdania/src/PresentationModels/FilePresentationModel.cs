@@ -140,8 +140,8 @@ namespace Obdania.PresentationModels
                     case DialogResult.No:
                         break;
                     case DialogResult.Yes:
-                        // If the save dialog is cancelled, closing is cancelled too, so changes
-                        // are not lost.
+                        // If the save dialog is cancelled or the save fails, closing is
+                        // cancelled too, so changes are not lost.
                         if (!Save(control))
                         {
                             e.Cancel = true;
@@ -159,8 +159,7 @@ namespace Obdania.PresentationModels
             // Falls back to Save As when there is no file yet or the format cannot save.
             if (imageFile != null && imageFile.CanSave)
             {
-                SaveImage();
-                return true;
+                return SaveImage();
             }
             else
             {
@@ -181,25 +180,25 @@ namespace Obdania.PresentationModels
             // selected.
             this.imageFile = imageFile;
 
-            SaveImage();
-            
-            return true;
+            return SaveImage();
         }
 
-        private void SaveImage()
+        private bool SaveImage()
         {
-            // Errors are reported to the user and not rethrown, so the document stays dirty and
-            // Save still returns true.
+            // Errors are reported to the user and not rethrown; the document stays dirty and
+            // false is returned, so closing is cancelled and the changes are kept.
             try
             {
                 ImageFidelity fidelity;
                 imageFile.Save(session.Image, out fidelity);
                 this.dirty = false;
                 this.RaisePresentationChanged();
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show("There was a problem saving " + imageFile.Path + ":\n\n" + ex.Message, "Obdania", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
         }
     }
