@@ -75,7 +75,11 @@ namespace Obdania.Codecs
                         break;
 
                     case "FGXC":
-                        cstream.ReadChunkData(chunkHeader, builder.NextChannelAccessor());
+                        Accessor channel = builder.NextChannelAccessor();
+                        if (channel != null)
+                            cstream.ReadChunkData(chunkHeader, channel);
+                        else
+                            cstream.SkipChunkData(chunkHeader);
                         break;
 
                     case "META":

@@ -108,6 +108,28 @@ namespace Obdania.Tests
         }
 
         /// <summary>
+        /// The first of two layers given a channel count FGX doesn't support: its channels are
+        /// skipped, and the other layer is read.
+        /// </summary>
+        [Fact]
+        public void FgxSkipsALayerInAnUnsupportedFormat()
+        {
+            var image = new Image(15, 6);
+            image.Layers.Add(Pattern(new Rectangle(0, 0, 15, 6), true));
+            image.Layers.Add(Pattern(new Rectangle(3, 2, 4, 3), true));
+            var stream = new MemoryStream();
+            new FgxImageCodec().Write(image, stream);
+            byte[] bytes = stream.ToArray();
+            bytes[System.Text.Encoding.ASCII.GetString(bytes).IndexOf("FGXL") + 8 + 17] = 2;
+
+            ImageFidelity fidelity;
+            var read = new FgxImageCodec().Read(new MemoryStream(bytes), out fidelity);
+            Assert.Equal(ImageFidelity.UnsupportedFeatures, fidelity);
+            Assert.Single(read.Layers);
+            Assert.Equal(Pixels(image.Layers[1]), Pixels(read.Layers[0]));
+        }
+
+        /// <summary>
         /// A written file with one byte spoilt: the FGX header chunk's length, the PCX maker byte,
         /// and the first PCX run, made longer than its line.
         /// </summary>

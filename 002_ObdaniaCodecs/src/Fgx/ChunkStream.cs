@@ -45,7 +45,7 @@ namespace Obdania.Codecs.Fgx
         /// </summary>
         public bool ContainsMoreChunks
         {
-            get { return stream.Position < (stream.Length - ChunkHeaderLength); }
+            get { return stream.Position <= (stream.Length - ChunkHeaderLength); }
         }
 
         public ChunkHeader ReadChunkHeader()

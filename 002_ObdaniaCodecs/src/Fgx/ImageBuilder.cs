@@ -51,6 +51,12 @@ namespace Obdania.Codecs.Fgx
         {
             if (accessor == null)
             {
+                // A layer in an unsupported format has no accessor: null skips its channels.
+                if (layerHeader != null)
+                {
+                    return null;
+                }
+
                 throw new ImageFormatException("Misplaced channel data");
             }
 
