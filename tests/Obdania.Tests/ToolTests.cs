@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Obdania.Core;
@@ -189,6 +190,47 @@ namespace Obdania.Tests
             History.Undo();
             Wait();
             Assert.Equal(new Size(40, 30), session.Image.Size);
+        }
+
+        /// <summary>
+        /// The west handle dragged past the east edge leaves the east edge where it was, so the
+        /// crop takes the 4 image pixels left of it, made red-free here.
+        /// </summary>
+        [Fact]
+        public void CropHandleDraggedPastTheOppositeEdgeStopsAtTheMinimumSize()
+        {
+            Zoom(2);
+            ((CompositeLayer)session.ActiveLayer).Fill(ChannelType.Red, new Rectangle(12, 0, 4, 30), 0);
+            var tool = new CropTool(canvas, new ImageService(session.Image, context.Editor), context.View);
+            var panel = (CropPanel)tool.Panel;
+            ((ToolStrip)panel.Controls[0]).Items.OfType<ToolStripComboBox>().First().SelectedIndex = 1;
+            Drag(tool, 4, 6, 24, 16);
+
+            controller.OnMouseMove(new Point(8, 15));
+            controller.OnMouseDown(new Point(8, 15), MouseButtons.Left);
+            controller.OnMouseMove(new Point(60, 15));
+            controller.OnMouseUp(new Point(60, 15));
+            Assert.Equal(new System.Drawing.Size(8, 18), tool.TrackingSize);
+            panel.CropButton.PerformClick();
+            Wait();
+            Assert.Equal(new Size(4, 9), session.Image.Size);
+            Assert.Equal(0, Pixel(ChannelType.Red, 0, 0));
+        }
+
+        [Fact]
+        public void WheelWithoutCtrlScrollsACanvasLargerThanThePanel()
+        {
+            Zoom(8);
+            var panel = new ImagePanel { Dock = DockStyle.Fill, View = context.View };
+            using (var form = new Form { ClientSize = new System.Drawing.Size(100, 100) })
+            {
+                form.Controls.Add(panel);
+                form.Show();
+                typeof(ImagePanel).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(panel, new object[] { new MouseEventArgs(MouseButtons.None, 0, 50, 50, -120) });
+                Assert.True(panel.AutoScrollPosition.Y < 0);
+                form.Close();
+            }
         }
 
         [Fact]

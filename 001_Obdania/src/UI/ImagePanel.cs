@@ -153,6 +153,11 @@ namespace Obdania.UI
                 // some high-resolution wheels, round to zero and leave the zoom unchanged.
                 view.Zoom *= Math.Pow(2.0, e.Delta / 120);
             }
+            else
+            {
+                // Without Ctrl the wheel scrolls the panel and raises MouseWheel.
+                base.OnMouseWheel(e);
+            }
         }
 
         // layout

@@ -63,13 +63,20 @@ namespace Obdania.Tools.Tracking {
 		}
 
 		/// <summary>
-		/// Keeps both sides at least 8 pixels so the rectangle never collapses.
+		/// Keeps both sides at least 8 pixels so the rectangle never collapses. When only the
+		/// west or north edge moved, the east or south edge stays where it was.
 		/// </summary>
 		protected virtual Rectangle ConstrainRectangle(Rectangle rect) {
-			if (rect.Width < 8)
+			if (rect.Width < 8) {
+				if (rect.X != this.rect.X && rect.Right == this.rect.Right)
+					rect.X = rect.Right - 8;
 				rect.Width = 8;
-			if (rect.Height < 8)
+			}
+			if (rect.Height < 8) {
+				if (rect.Y != this.rect.Y && rect.Bottom == this.rect.Bottom)
+					rect.Y = rect.Bottom - 8;
 				rect.Height = 8;
+			}
 			return rect;
 		}
 
