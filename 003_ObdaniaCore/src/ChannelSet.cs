@@ -11,15 +11,14 @@ namespace Obdania.Core
     public enum ChannelSet
     {
         /// <summary>
-        /// Combined values are not simple ORs of Red, Green and Blue, so test bits rather than
-        /// compare with those members.
+        /// Combined values are the ORs of Red, Green and Blue.
         /// </summary>
-        RGB = 23,
+        RGB = Red | Green | Blue,
         Red = 1 << 0,
         Green = 1 << 1,
         Blue = 1 << 2,
-        RedGreen = 11,
-        GreenBlue = 14,
-        BlueRed = 21
+        RedGreen = Red | Green,
+        GreenBlue = Green | Blue,
+        BlueRed = Blue | Red
     }
 }

@@ -45,12 +45,13 @@ namespace Obdania.Core
         {
             this.bounds = other.bounds;
             this.layers = new ObservableCollection<Layer>();
+            // Attached before the layers are added, so the cloned layers are subscribed too.
+            this.layers.CollectionChanged += this.OnLayersCollectionChanged;
             foreach (Layer layer in other.layers)
             {
                 this.layers.Add(layer.Clone());
             }
             this.metadata = other.metadata.Clone();
-            this.layers.CollectionChanged += this.OnLayersCollectionChanged;
         }
 
         /// <summary>

@@ -25,8 +25,8 @@ namespace Obdania.Core
             metadata = new Dictionary<string, byte[]>();
             foreach (var entry in other.metadata)
             {
-                // A null chunk stored through the indexer would throw here.
-                metadata[entry.Key] = (byte[]) entry.Value.Clone();
+                // A null chunk stored through the indexer stays null.
+                metadata[entry.Key] = entry.Value == null ? null : (byte[]) entry.Value.Clone();
             }
         }
 

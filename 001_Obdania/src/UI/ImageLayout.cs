@@ -39,9 +39,9 @@ namespace Obdania.UI
 
             Matrix transform = new Matrix();
             transform.Scale((float)scale, (float)scale);
-            // Matrix.Translate prepends by default, so the offset is applied in screen pixels
-            // rather than being scaled.
-            transform.Translate(offset.X, offset.Y);
+            // Appended, so the offset is applied in screen pixels after scaling rather than being
+            // scaled, as ScreenToImage undoes it.
+            transform.Translate(offset.X, offset.Y, MatrixOrder.Append);
 
             Rectangle clipRect = new Rectangle(Point.Empty, scaledSize);
 

@@ -29,10 +29,10 @@ namespace Obdania.Winforms {
 				IDataObject data = Clipboard.GetDataObject();
 				string[] formats = data.GetFormats();
 				if (formats.Contains("PNG")) {
-					using (MemoryStream stream = Clipboard.GetData("PNG") as MemoryStream) {
-						if (stream != null)
-							return Image.FromStream(stream);
-					}
+					// Not disposed: an image made from a stream reads from it for its whole life.
+					MemoryStream stream = Clipboard.GetData("PNG") as MemoryStream;
+					if (stream != null)
+						return Image.FromStream(stream);
 				}
 				if (formats.Contains("Format17")) {
 					using (MemoryStream stream = Clipboard.GetData("Format17") as MemoryStream) {
