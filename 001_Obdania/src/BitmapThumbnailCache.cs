@@ -20,7 +20,8 @@ namespace Obdania
 
         public void CacheThumbnail(Layer layer, CompositeLayer thumbnail)
         {
-            // Caching again for the same layer replaces the previous bitmap.
+            // Caching again for the same layer replaces, and disposes, the previous bitmap.
+            RemoveThumbnail(layer);
             cache[layer] = BitmapAdapter.FromLayer(thumbnail);
         }
 
@@ -34,11 +35,16 @@ namespace Obdania
 
         public void RemoveThumbnail(Layer layer)
         {
+            Bitmap thumbnail;
+            if (cache.TryGetValue(layer, out thumbnail))
+                thumbnail.Dispose();
             cache.Remove(layer);
         }
 
         public void Clear()
         {
+            foreach (Bitmap thumbnail in cache.Values)
+                thumbnail.Dispose();
             cache.Clear();
         }
     }

@@ -32,12 +32,13 @@ namespace Obdania
         public bool DoNewImage(Control sender)
         {
             // A new image defaults to 640 × 480 in the dialog.
-            var dialog = new NewImageDialog() { ImageWidth = 640, ImageHeight = 480 };
-
-            if (dialog.ShowDialog(sender) == DialogResult.OK)
+            using (var dialog = new NewImageDialog() { ImageWidth = 640, ImageHeight = 480 })
             {
-                NewImage(dialog.ImageWidth, dialog.ImageHeight, dialog.InitialContent);
-                return true;
+                if (dialog.ShowDialog(sender) == DialogResult.OK)
+                {
+                    NewImage(dialog.ImageWidth, dialog.ImageHeight, dialog.InitialContent);
+                    return true;
+                }
             }
 
             return false;
@@ -51,12 +52,13 @@ namespace Obdania
 
         public bool DoOpenImage(Control sender)
         {
-            var dialog = fileDialogFactory.CreateOpenFileDialog();
-
-            if (dialog.ShowDialog(sender) == DialogResult.OK)
+            using (var dialog = fileDialogFactory.CreateOpenFileDialog())
             {
-                OpenImage(dialog.FileName);
-                return true;
+                if (dialog.ShowDialog(sender) == DialogResult.OK)
+                {
+                    OpenImage(dialog.FileName);
+                    return true;
+                }
             }
 
             return false;
@@ -106,13 +108,14 @@ namespace Obdania
 
         public ImageFile DoGetImageFile(Control sender, string defaultFilename)
         {
-            var dialog = fileDialogFactory.CreateSaveFileDialog(defaultFilename);
-
-            if (dialog.ShowDialog(sender) == DialogResult.OK)
+            using (var dialog = fileDialogFactory.CreateSaveFileDialog(defaultFilename))
             {
-                // This can still return null when the chosen extension has no codec, the same as
-                // when the dialog is cancelled.
-                return CreateImageFile(dialog.FileName);
+                if (dialog.ShowDialog(sender) == DialogResult.OK)
+                {
+                    // This can still return null when the chosen extension has no codec, the same
+                    // as when the dialog is cancelled.
+                    return CreateImageFile(dialog.FileName);
+                }
             }
 
             return null;

@@ -27,6 +27,10 @@ namespace Obdania.Commands
                 // new Bitmap first.
                 System.Drawing.Bitmap bitmap = image is System.Drawing.Bitmap ? (System.Drawing.Bitmap) image : new System.Drawing.Bitmap( image );
                 Obdania.Core.Layer pasteLayer = Gdi.BitmapAdapter.ToLayer( bitmap );
+                // The layer holds a copy of the pixels, so both images are released here.
+                if ( bitmap != image )
+                    bitmap.Dispose();
+                image.Dispose();
                 model.Editor.Execute( new Obdania.Editor.Commands.PasteCommand( pasteLayer ) );
             }
         }

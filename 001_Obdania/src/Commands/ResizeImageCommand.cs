@@ -21,15 +21,16 @@ namespace Obdania.Commands
 
         public void Execute(ImageEditorModel model)
         {
-            ImageSizeDialog dialog = ImageSizeDialog.CreateImageSizeDialog();
-
-            var originalImageSize = model.View.ImageSize;
-            dialog.OriginalWidth = originalImageSize.Width;
-            dialog.OriginalHeight = originalImageSize.Height;
-
-            if ( dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK )
+            using ( ImageSizeDialog dialog = ImageSizeDialog.CreateImageSizeDialog() )
             {
-                model.Editor.Execute( new Obdania.Editor.Commands.ResizeImageCommand( dialog.NewWidth, dialog.NewHeight, dialog.Algorithm ) );
+                var originalImageSize = model.View.ImageSize;
+                dialog.OriginalWidth = originalImageSize.Width;
+                dialog.OriginalHeight = originalImageSize.Height;
+
+                if ( dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK )
+                {
+                    model.Editor.Execute( new Obdania.Editor.Commands.ResizeImageCommand( dialog.NewWidth, dialog.NewHeight, dialog.Algorithm ) );
+                }
             }
         }
     }

@@ -15,7 +15,11 @@ namespace Obdania.Drawing
         public CheckerboardPainter(int gridSize)
         {
             pen = new Pen(Color.LightGray);
-            brush = new TextureBrush(CreateCheckerboardPattern(gridSize));
+            // The brush keeps its own copy of the pattern, so the pattern is released at once.
+            using (Image pattern = CreateCheckerboardPattern(gridSize))
+            {
+                brush = new TextureBrush(pattern);
+            }
         }
 
         public void Dispose()
@@ -47,9 +51,8 @@ namespace Obdania.Drawing
         {
             var image = new Bitmap(size * 2, size * 2);
 
-            Brush gray = new SolidBrush(Color.LightGray);
-            Brush white = new SolidBrush(Color.White);
-
+            using (Brush gray = new SolidBrush(Color.LightGray))
+            using (Brush white = new SolidBrush(Color.White))
             using (var g = Graphics.FromImage(image))
             {
                 g.FillRectangle(white, 0, 0, size * 2, size * 2);

@@ -2,6 +2,7 @@ using Obdania.Core;
 using Obdania.Drawing;
 using Obdania.Editor.Preview;
 using Obdania.Gdi;
+using Obdania.Logging;
 using System;
 using System.Drawing;
 using System.Timers;
@@ -18,6 +19,8 @@ namespace Obdania.PresentationModels
     /// </summary>
     public sealed class PreviewPresentationModel : PresentationModelBase
     {
+        private static readonly Logger Log = Logger.GetCurrentClassLogger();
+
         private readonly IImagePreview preview;
         private readonly Timer marqueeTimer;
 
@@ -87,8 +90,10 @@ namespace Obdania.PresentationModels
                     UpdatePreviewImage(e.Rect);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // Logged, not shown: the preview keeps its last bitmap until the next change.
+                Log.Error("Unable to update the preview image", ex);
             }
         }
 
@@ -135,10 +140,12 @@ namespace Obdania.PresentationModels
 
         private void OnTimerElapsed(object sender, EventArgs e)
         {
-            // A tick can still arrive just after the marquee was cleared; this check ignores it.
-            if (marquee != null)
+            // A tick can still arrive just after the marquee was cleared; the field is read once,
+            // so clearing it on another thread cannot null it between the check and the shift.
+            Marquee current = marquee;
+            if (current != null)
             {
-                marquee.Shift();
+                current.Shift();
                 RaisePresentationChanged();
             }
         }

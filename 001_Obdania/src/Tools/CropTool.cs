@@ -145,6 +145,7 @@ namespace Obdania.Tools {
 		private void Reset() {
 			if (this.tracker != null) {
 				container.Remove(this.tracker);
+				this.tracker.Dispose();
 				this.tracker = null;
 				panel.CropButton.Enabled = false;
 			}

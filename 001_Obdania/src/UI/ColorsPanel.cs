@@ -142,13 +142,14 @@ namespace Obdania.UI {
 		}
 
 		private void ChooseColor(ref Color color) {
-			ColorDialog dialog = new ColorDialog();
-			dialog.Color = color;
-			dialog.FullOpen = true;
-			if (dialog.ShowDialog(this) == DialogResult.OK) {
-				color = dialog.Color;
-				BuildSwatch();
-				this.Invalidate();
+			using (ColorDialog dialog = new ColorDialog()) {
+				dialog.Color = color;
+				dialog.FullOpen = true;
+				if (dialog.ShowDialog(this) == DialogResult.OK) {
+					color = dialog.Color;
+					BuildSwatch();
+					this.Invalidate();
+				}
 			}
 		}
 		

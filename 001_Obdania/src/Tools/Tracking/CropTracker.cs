@@ -46,13 +46,13 @@ namespace Obdania.Tools.Tracking {
 		protected override void OnDraw(Graphics graphics, Rectangle rect) {
 			// Shades the area outside the crop rectangle by clipping the fill to the bounds minus
 			// the rectangle, then restores the original clip.
-			Region oldClip = graphics.Clip;
-			
-			Region clipRegion = new Region(this.bounds);
-			clipRegion.Exclude(rect);
-			graphics.Clip = clipRegion;
-			graphics.FillRectangle(FillBrush, this.bounds);
-			graphics.Clip = oldClip;
+			using (Region oldClip = graphics.Clip)
+			using (Region clipRegion = new Region(this.bounds)) {
+				clipRegion.Exclude(rect);
+				graphics.Clip = clipRegion;
+				graphics.FillRectangle(FillBrush, this.bounds);
+				graphics.Clip = oldClip;
+			}
 
 			base.OnDraw(graphics, rect);
 			
