@@ -16,6 +16,12 @@ namespace Obdania.Filters {
 			// example 230 gives 90.
 			parameters.Shadows = shadows * 100 / 255;
 			parameters.Highlights = highlights * 100 / 255;
+			// A uniform or very flat image has nothing to stretch, so its levels are kept as they
+			// are instead of an invalid table turning them black.
+			if (parameters.Shadows >= parameters.Highlights) {
+				parameters.Shadows = 0;
+				parameters.Highlights = 100;
+			}
 
 			ExposureFilter filter = new ExposureFilter(parameters);
 			filter.Apply(src.Red, dest.Red);

@@ -124,6 +124,24 @@ namespace Obdania.Tests
             Assert.Equal(0, Red(0, 5, 5));
         }
 
+        /// <summary>
+        /// Undoing a layer added above the middle one, and merging the middle one down, leave
+        /// active the layer that was below the one removed.
+        /// </summary>
+        [Fact]
+        public void RemovingALayerActivatesTheOneBelowIt()
+        {
+            Run(new AddLayerCommand(), new AddLayerCommand());
+            session.ActiveLayerIndex = 1;
+            Run(new AddLayerCommand());
+            editor.History.Undo();
+            Wait();
+            Assert.Equal("Layer 2", session.ActiveLayer.Name);
+
+            Run(new MergeDownCommand());
+            Assert.Equal("Background", session.ActiveLayer.Name);
+        }
+
         private sealed class ThumbnailCache : IThumbnailCache
         {
             public void CacheThumbnail(Layer layer, CompositeLayer thumbnail) { }

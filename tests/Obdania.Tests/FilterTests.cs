@@ -36,6 +36,17 @@ namespace Obdania.Tests
         }
 
         [Fact]
+        public void AutoExposureLeavesAUniformLayerAsItIs()
+        {
+            var layer = new CompositeLayer(new Rectangle(0, 0, 8, 8));
+            foreach (ChannelType channel in new[] { ChannelType.Red, ChannelType.Green, ChannelType.Blue })
+                layer.Fill(channel, layer.Bounds, 128);
+            byte[] before = CodecTests.Pixels(layer);
+            layer.Apply(new AutoExposureFilter(), new RectangularSelection(layer.Bounds));
+            Assert.Equal(before, CodecTests.Pixels(layer));
+        }
+
+        [Fact]
         public void BlurChangesOnlyTheRectangle()
         {
             var rect = new Rectangle(2, 1, 4, 5);

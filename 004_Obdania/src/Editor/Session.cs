@@ -109,9 +109,12 @@ namespace Obdania.Editor {
                     break;
 
                 case NotifyCollectionChangedAction.Remove:
-                    // The index is clamped only when it falls past the end. Example: active 3 of 4
-                    // layers, one removed, so it becomes 2.
-                    if (activeLayerIndex >= image.Layers.Count) { ActiveLayerIndex = image.Layers.Count - 1; }
+                    // A removal at or below the active layer moves the index down with it, so the
+                    // same layer stays active, or the one below the removed active layer. Example:
+                    // active 2 of 4 layers, layer 1 removed, so it becomes 1. When the bottom
+                    // active layer is removed, the index stays 0 but names another layer.
+                    if (e.OldStartingIndex <= activeLayerIndex && activeLayerIndex > 0) { ActiveLayerIndex = activeLayerIndex - 1; }
+                    else if (e.OldStartingIndex == activeLayerIndex) { RaisePropertyChanged("ActiveLayer"); }
                     break;
             }
         }

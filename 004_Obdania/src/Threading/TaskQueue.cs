@@ -24,11 +24,14 @@ namespace Obdania.Threading
 		{
 			while (true)
 			{
-				// Take blocks while the queue is empty; the loop has no exit, so the consumer runs
-				// for the process lifetime.
-				Action action = this.queue.Take();
+				// TryTake blocks while the queue is empty, and returns false once Dispose has
+				// completed adding and the queue is drained; the consumer then disposes the queue.
+				Action action;
+				if (!this.queue.TryTake(out action, Timeout.Infinite))
+					break;
 				this.Process(action);
 			}
+			this.queue.Dispose();
 		}
 
 		private void Process(Action action)
@@ -80,8 +83,8 @@ namespace Obdania.Threading
 
 		public void Dispose()
 		{
+			// Disposed by the consumer once it has stopped waiting on the queue.
 			this.queue.CompleteAdding();
-			this.queue.Dispose();
 		}
 
 		#region Global singleton

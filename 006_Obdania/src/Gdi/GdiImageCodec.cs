@@ -89,7 +89,13 @@ namespace Obdania.Gdi
 				var metadata = PropertyItemSerializer.Deserialize(serializedMetadata);
 				foreach (var item in metadata)
 				{
-					bitmap.SetPropertyItem(item);
+					try
+					{
+						bitmap.SetPropertyItem(item);
+					}
+					catch (Exception)
+					{
+					}
 				}	
 			}
 			catch (Exception)
