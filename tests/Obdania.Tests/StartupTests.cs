@@ -37,7 +37,7 @@ namespace Obdania.Tests
     {
         // The build lays the bundles out beside Obdania.exe, where Program looks by default.
         internal static readonly string PluginsRoot = Path.GetFullPath(Path.Combine(
-            System.AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_Obdania/bin/Debug/net48/Plugins"));
+            System.AppDomain.CurrentDomain.BaseDirectory, "../../../../../Obdania/bin/Debug/net48/Plugins"));
 
         [Fact]
         public void CommandLineSplitsFilesAndOptions()
