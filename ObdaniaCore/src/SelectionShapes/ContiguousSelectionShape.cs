@@ -78,7 +78,7 @@ namespace Obdania.Core.SelectionShapes
 			q.Enqueue(c);
 
 			int width = bounds.Width;
-			byte[] srcRow = new byte[width];
+			byte[] redRow = new byte[width];
 			byte[] greenRow = new byte[width];
 			byte[] blueRow = new byte[width];
 			byte[] destRow = new byte[width];
@@ -93,12 +93,12 @@ namespace Obdania.Core.SelectionShapes
 			int y = -1;
 
 			// Reference color.
-			src.Red.Read(c.Y, srcRow);
+			src.Red.Read(c.Y, redRow);
 			src.Green.Read(c.Y, greenRow);
 			src.Blue.Read(c.Y, blueRow);
 			// The colour under the start pixel is the reference that every candidate pixel is
 			// compared with.
-			Color refCol = new Color(srcRow[c.X], greenRow[c.X], blueRow[c.X]);
+			Color refCol = new Color(redRow[c.X], greenRow[c.X], blueRow[c.X]);
 
 			while (q.Count > 0)
 			{
@@ -110,7 +110,7 @@ namespace Obdania.Core.SelectionShapes
 					hasNorthRow = (c.Y > 0);
 					hasSouthRow = (c.Y < bounds.Height - 1);
 
-					src.Red.Read(c.Y, srcRow);
+					src.Red.Read(c.Y, redRow);
 					src.Green.Read(c.Y, greenRow);
 					src.Blue.Read(c.Y, blueRow);
 
@@ -134,7 +134,7 @@ namespace Obdania.Core.SelectionShapes
 				// Selected pixels are skipped, which stops the fill from revisiting a span.
 				if (destRow[c.X] != selectedValue) // if pixel is not selected
 				{
-					var c1 = new Color(srcRow[c.X], greenRow[c.X], blueRow[c.X]);
+					var c1 = new Color(redRow[c.X], greenRow[c.X], blueRow[c.X]);
 					if (refCol.DistanceSquared(c1) <= threshold)
 					{
 						// Sweep west.
@@ -143,7 +143,7 @@ namespace Obdania.Core.SelectionShapes
 						// west edge it found.
 						for (int x = minX; x > 0; x--)
 						{
-							Color c2 = new Color(srcRow[x - 1], greenRow[x - 1], blueRow[x - 1]);
+							Color c2 = new Color(redRow[x - 1], greenRow[x - 1], blueRow[x - 1]);
 							if (refCol.DistanceSquared(c2) > threshold) break;
 							minX = x - 1;
 						}
@@ -152,7 +152,7 @@ namespace Obdania.Core.SelectionShapes
 						int maxX = minX; // East extent
 						for (int x = maxX; x < width - 1; x++)
 						{
-							Color c3 = new Color(srcRow[x + 1], greenRow[x + 1], blueRow[x + 1]);
+							Color c3 = new Color(redRow[x + 1], greenRow[x + 1], blueRow[x + 1]);
 							if (refCol.DistanceSquared(c3) > threshold) break;
 							maxX = x + 1;
 						}
