@@ -65,10 +65,9 @@ namespace Obdania.Editor.Commands
             // painted layer.
             base.Execute();
             CompositeLayer layer = (CompositeLayer)base.Layer;
-            Rectangle oldBounds = layer.Bounds;
             // The layer is grown to cover the canvas before rendering, so paint outside the old
             // bounds is kept.
-            if (!oldBounds.Contains(canvas.Bounds))
+            if (!layer.Bounds.Contains(canvas.Bounds))
                 layer.Crop(layer.Bounds.Union(canvas.Bounds));
             canvas.Render(layer);
         }

@@ -59,9 +59,8 @@ namespace Obdania.Editor.Painting
 
         private void Prepare(Rectangle rect)
         {
-            Rectangle canvasBounds = canvas.Bounds;
             // The canvas is only enlarged, never shrunk, so earlier dabs stay in place.
-            if (!canvasBounds.Contains(rect))
+            if (!canvas.Bounds.Contains(rect))
                 canvas.Crop(canvas.Bounds.Union(rect));
         }
 
