@@ -13,7 +13,7 @@ namespace Obdania
 	{
 		public static UInt16 GetWord(this byte[] x, int index)
 		{
-			return (UInt16)((UInt16)x[index] | (UInt16)x[index+1] << 8);
+			return (UInt16)(x[index] | x[index+1] << 8);
 		}
 
 		public static void SetWord(this byte[] x, int index, UInt16 value)
@@ -28,7 +28,7 @@ namespace Obdania
 		/// </summary>
 		public static int GetLong(this byte[] x, int index)
 		{
-			return (int)x[index] | (int)x[index+1] << 8 | (int)x[index+2] << 16 | (int)x[index+3] << 24; 
+			return x[index] | x[index+1] << 8 | x[index+2] << 16 | x[index+3] << 24; 
 		}
 
 		public static void SetLong(this byte[] x, int index, int value)
