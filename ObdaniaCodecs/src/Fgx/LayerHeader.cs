@@ -135,7 +135,7 @@ namespace Obdania.Codecs.Fgx
             header.bounds = new Rectangle(left, top, right - left, bottom - top);
             header.type = buffer[16];
             header.channelCount = buffer[17];
-            header.opacity = (double)Pixel8.ToDouble(buffer[18]);
+            header.opacity = Pixel8.ToDouble(buffer[18]);
             header.visible = buffer[20] > 0;
             header.name = buffer.GetUTF16String(LayerHeaderLength, (layerNameLength - 1) * 2);
 
