@@ -47,7 +47,7 @@ namespace Obdania.Codecs.Fgx
 
         public bool HasUnsupportedFeatures
         {
-            get { return type != 0 || !IsSupportedFormat; }
+            get { return type != CompositeLayerType || !IsSupportedFormat; }
         }
 
         private bool HasAlpha
