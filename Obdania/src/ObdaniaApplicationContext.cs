@@ -11,15 +11,15 @@ namespace Obdania
     public class ObdaniaApplicationContext : ApplicationContext
     {
         private readonly PluginRepository pluginRepository;
-        private readonly SessionFactory editorFactory;
+        private readonly SessionFactory sessionFactory;
         private readonly FileDialogFactory fileDialogFactory;
 
         private int windowCount;
         private PluginsForm pluginsForm;
 
-        internal ObdaniaApplicationContext(SessionFactory editorFactory, PluginRepository pluginRepository)
+        internal ObdaniaApplicationContext(SessionFactory sessionFactory, PluginRepository pluginRepository)
         {
-            this.editorFactory = editorFactory;
+            this.sessionFactory = sessionFactory;
             this.pluginRepository = pluginRepository;
             this.fileDialogFactory = FileDialogFactory.Create(pluginRepository);
         }
@@ -46,7 +46,7 @@ namespace Obdania
 
         public void NewImage(int width, int height, SessionFactory.Background background)
         {
-            var session = editorFactory.CreateSession(width, height, background);
+            var session = sessionFactory.CreateSession(width, height, background);
             CreateImageEditor(session, null);
         }
 
@@ -92,7 +92,7 @@ namespace Obdania
 
             // The editor opens first so the fidelity warning can be owned by it and appear over
             // it.
-            var editor = CreateImageEditor(editorFactory.CreateSession(image), imageFile);
+            var editor = CreateImageEditor(sessionFactory.CreateSession(image), imageFile);
 
             if (fidelity != ImageFidelity.Full)
             {
