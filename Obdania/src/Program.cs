@@ -126,8 +126,7 @@ namespace Obdania
             // provides.
             AddDefaultPlugins(pluginRepository);
 
-            ObdaniaApplicationContext applicationContext = new ObdaniaApplicationContext(sessionFactory, pluginRepository);
-            return applicationContext;
+            return new ObdaniaApplicationContext(sessionFactory, pluginRepository);
         }
 
         private static void AddDefaultPlugins(PluginRepository pluginRepository)

@@ -37,8 +37,7 @@ namespace Obdania.Plugin
                 {
                     try
                     {
-                        var pluginDefinition = LoadBundle(bundleRoot);
-                        pluginRepository.Add(pluginDefinition);
+                        pluginRepository.Add(LoadBundle(bundleRoot));
                     }
                     catch (BundleException ex)
                     {

@@ -90,8 +90,7 @@ namespace Obdania.PresentationModels
             // floating-point division.
             double w = (double)imageControl.Width / size.Width;
             double h = (double)imageControl.Height / size.Height;
-            double zoom = Math.Min(w, h);
-            return zoom;
+            return Math.Min(w, h);
         }
     }
 }

@@ -86,8 +86,7 @@ namespace Obdania.ViewModels {
 			overlayTarget.ClearOverlay();
 			// Commit requires a stroke begun with BeginPaint; the finished canvas becomes an
 			// undoable command on the active layer.
-			Command command = new BrushCommand(session.ActiveCompositeLayer, painter.Canvas);
-			editor.Execute(command);
+			editor.Execute(new BrushCommand(session.ActiveCompositeLayer, painter.Canvas));
 			painter = null;
 		}
 
