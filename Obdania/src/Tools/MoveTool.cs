@@ -14,8 +14,7 @@ namespace Obdania.Tools
     public sealed class MoveTool : Tool
     {
         /// <summary>
-        /// Shared by every MoveTool instance. The argument 4 is passed to RubberbandPainter as
-        /// given.
+        /// Shared by every MoveTool instance; the outline is drawn in dashes 4 pixels long.
         /// </summary>
         private static readonly RubberbandPainter RubberbandPainter = new RubberbandPainter(4);
 
