@@ -102,8 +102,7 @@ namespace Obdania.UI
                 newControl.Maximum = numberAttr.MaxValue;
                 // The property must be an int, or this cast throws; Value is set after Minimum and
                 // Maximum so it is checked against the new range.
-                int value = (int)p.GetValue(obj, null);
-                newControl.Value = value;
+                newControl.Value = (int)p.GetValue(obj, null);
                 // One tick per tenth of the range, but at least 1, so a range under 10 still gets
                 // ticks; 0 to 100 gives a tick every 10.
                 newControl.TickFrequency = Math.Max(1, (newControl.Maximum - newControl.Minimum) / 10);
@@ -117,10 +116,8 @@ namespace Obdania.UI
             // current value is preselected.
             if (Attribute.IsDefined (p, typeof(ParameterAttribute)) && p.PropertyType.IsEnum) {
                 ComboBox newControl = new ComboBox();
-                string[] values = p.PropertyType.GetEnumNames();
-                newControl.Items.AddRange(values);
-                var value = p.GetValue(obj, null);
-                newControl.SelectedItem = p.PropertyType.GetEnumName(value);
+                newControl.Items.AddRange(p.PropertyType.GetEnumNames());
+                newControl.SelectedItem = p.PropertyType.GetEnumName(p.GetValue(obj, null));
                 newControl.DropDownStyle = ComboBoxStyle.DropDownList;
                 newControl.SelectedValueChanged += new EventHandler (ComboBoxValueChanged);
                 return newControl;

@@ -90,14 +90,12 @@ namespace Obdania.Winforms
 
         private void OnMenuItemClick(object sender, EventArgs e)
         {
-            var command = menuBindings[sender as MenuItem];
-            command.Execute(model);
+            menuBindings[sender as MenuItem].Execute(model);
         }
 
         private void OnToolStripItemClick(object sender, EventArgs e)
         {
-            var command = toolbarBindings[sender as ToolStripItem];
-            command.Execute(model);
+            toolbarBindings[sender as ToolStripItem].Execute(model);
         }
 
         private void OnMenuPopup(object sender, EventArgs e)

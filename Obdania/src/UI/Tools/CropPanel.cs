@@ -81,8 +81,7 @@ namespace Obdania.UI.Tools
 
             this.ignoreEvents = true;
 
-            int selectedIndex = this.presetComboBox.SelectedIndex;
-            switch (selectedIndex)
+            switch (this.presetComboBox.SelectedIndex)
             {
                 case OriginalAspectRatioIndex:
                 case UnconstrainedAspectRatioIndex:
