@@ -28,8 +28,8 @@ namespace Obdania.Gdi.Codecs
         }
 
         /// <summary>
-        /// Adds Metadata to the base fidelity loss, so saving reports that descriptive information
-        /// may be dropped.
+        /// Adds UnsupportedFeatures to the base fidelity loss, so saving reports that descriptive
+        /// information may be dropped.
         /// </summary>
         protected override ImageFidelity WriteFidelity
         {

@@ -20,8 +20,8 @@ namespace Obdania.Gdi.Codecs
         }
 
         /// <summary>
-        /// Adds Metadata to the base fidelity loss, warning callers that descriptive information
-        /// may not survive saving.
+        /// Adds UnsupportedFeatures to the base fidelity loss, warning callers that descriptive
+        /// information may not survive saving.
         /// </summary>
         protected override ImageFidelity WriteFidelity
         {
